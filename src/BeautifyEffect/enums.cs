@@ -1,0 +1,21 @@
+namespace BeautifyEffect {
+
+	public enum BEAUTIFY_PRESET {
+	    /// <summary>
+	    /// The spaced values leave room between the presets, and Custom sits apart from them.
+	    /// </summary>
+	    Soft = 10, Medium = 20, Strong = 30, Exaggerated = 40, Custom = 999
+	}
+
+	public enum BEAUTIFY_QUALITY {
+		BestQuality = 0, BestPerformance = 1, Basic = 2
+	}
+
+	public enum BEAUTIFY_OUTLINE_MODE {
+		Depth = 0, Sobel = 1
+	}
+
+    public enum BEAUTIFY_TMO {
+		Linear = 0, ACES = 10
+	}
+}
