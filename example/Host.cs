@@ -78,16 +78,19 @@ public static class Host
         var gc = GameObject.Find("--------GameController-------").GetComponent<GameController>();
         var music = GameObject.Find("[MUSICER]")?.GetComponent<AudioSource>();
         var panels = new[] { gc._mainMenu, gc._settingsPanel, gc._infoPanel, gc._tutorialPanel, gc._GodMode, gc._gameOverPanel, gc.bottomBar };
+        var shadow = gc.ship.transform.GetChild(4).gameObject;
+        var next = gc.planeParent.transform.children.Select(p => p.position).Where(p => p.z > gc.ship.transform.position.z + 5).OrderBy(p => p.z).FirstOrDefault();
         var effects = new Behaviour[] { gc.Cameras.GetComponent<BlurOptimized>(), gc.Cameras.GetComponent<Fisheye>(), gc.Cameras.GetComponent<Twirl>() };
         return string.Format(CultureInfo.InvariantCulture,
-            "{0} | ship {1} vy {2:F1} | score {3} | boosters {4} bar {5:F2} | shows {6} | effects {7} time x{8} {9}| music {10} | effect sounds {11} | icon {12} | labels {13} | quality {14} | cursor {15} | achievements {16} | best {17} run {18}",
+            "{0} | ship {1} facing {21} vy {2:F1} | shadow {19} | next platform {20} | score {3} | boosters {4} bar {5:F2} | shows {6} | effects {7} time x{8} {9}| music {10} | effect sounds {11} | icon {12} | labels {13} | quality {14} | cursor {15} | achievements {16} | best {17} run {18}",
             Application.loadedLevelName, gc.ship.transform.position, gc.ship.GetComponent<Rigidbody>().velocity.y, gc.scoreLabel.text,
             gc.boosterCount, gc.boosterSlider1.value, string.Join(",", panels.Where(p => p.active).Select(p => p.name)),
             string.Join(",", effects.Where(e => e.enabled).Select(e => e.GetType().Name)), Time.timeScale,
             gc.slowAnimator.gameObject.active ? "label '" + gc.slowAnimator.GetComponent<Text>().text + "' " : "",
             music == null ? "none" : (music.isPlaying ? "playing " : "paused ") + music.volume, gc.soundOpen ? "on" : "off", gc.soundicon.sprite?.name,
             gc.GetComponent<LgData>().textList[0].Label.text, QualitySettings.names[QualitySettings.GetQualityLevel()],
-            Cursor.visible ? "shown" : "hidden", string.Join(",", SteamUserStats.achievements), gc.bestScoreText.text, gc.normalScoreText.text);
+            Cursor.visible ? "shown" : "hidden", string.Join(",", SteamUserStats.achievements), gc.bestScoreText.text, gc.normalScoreText.text,
+            shadow.active ? shadow.transform.position.y.ToString("F2", CultureInfo.InvariantCulture) : "none", next, gc.ship.transform.forward);
     }
 
     /// <summary>

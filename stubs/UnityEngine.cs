@@ -192,13 +192,13 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity, angularVelocity;
-        public float mass = 1, angularDrag = 0.05f;
+        public float angularDrag = 0.05f;
         internal Collider ground;
         internal List<Collider> triggers = new List<Collider>();
 
         // A force is applied over Unity's fixed step of 0.02 s.
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => velocity += mode == ForceMode.Force ? force * (0.02f / mass) : force;
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => angularVelocity += mode == ForceMode.Force ? torque * (0.02f / mass) : torque;
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => velocity += mode == ForceMode.Force ? force * 0.02f : force;
+        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => angularVelocity += mode == ForceMode.Force ? torque * 0.02f : torque;
     }
 
     /// <summary>A box the size of the object's scale around its position.</summary>
@@ -440,7 +440,7 @@ namespace UnityEngine
     /// <summary>The stand-in's own: what Unity's player does each frame, for the host to call.</summary>
     public static class Engine
     {
-        public static List<T> Live<T>() => GameObject.scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToList();
+        internal static List<T> Live<T>() => GameObject.scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToList();
 
         internal static void Send(GameObject target, string message, params object[] args)
         {
