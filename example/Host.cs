@@ -81,16 +81,15 @@ public static class Host
         var shadow = gc.ship.transform.GetChild(4).gameObject;
         var next = gc.planeParent.transform.children.Select(p => p.position).Where(p => p.z > gc.ship.transform.position.z + 5).OrderBy(p => p.z).FirstOrDefault();
         var effects = new Behaviour[] { gc.Cameras.GetComponent<BlurOptimized>(), gc.Cameras.GetComponent<Fisheye>(), gc.Cameras.GetComponent<Twirl>() };
-        return string.Format(CultureInfo.InvariantCulture,
-            "{0} | ship {1} facing {21} vy {2:F1} | shadow {19} | next platform {20} | score {3} | boosters {4} bar {5:F2} | shows {6} | effects {7} time x{8} {9}| music {10} | effect sounds {11} | icon {12} | labels {13} | quality {14} | cursor {15} | achievements {16} | best {17} run {18}",
-            Application.loadedLevelName, gc.ship.transform.position, gc.ship.GetComponent<Rigidbody>().velocity.y, gc.scoreLabel.text,
-            gc.boosterCount, gc.boosterSlider1.value, string.Join(",", panels.Where(p => p.active).Select(p => p.name)),
-            string.Join(",", effects.Where(e => e.enabled).Select(e => e.GetType().Name)), Time.timeScale,
-            gc.slowAnimator.gameObject.active ? "label '" + gc.slowAnimator.GetComponent<Text>().text + "' " : "",
-            music == null ? "none" : (music.isPlaying ? "playing " : "paused ") + music.volume, gc.soundOpen ? "on" : "off", gc.soundicon.sprite?.name,
-            gc.GetComponent<LgData>().textList[0].Label.text, QualitySettings.names[QualitySettings.GetQualityLevel()],
-            Cursor.visible ? "shown" : "hidden", string.Join(",", SteamUserStats.achievements), gc.bestScoreText.text, gc.normalScoreText.text,
-            shadow.active ? shadow.transform.position.y.ToString("F2", CultureInfo.InvariantCulture) : "none", next, gc.ship.transform.forward);
+        var ship = gc.ship.transform;
+        return FormattableString.Invariant($"{Application.loadedLevelName} | ship {ship.position} facing {ship.forward} vy {gc.ship.GetComponent<Rigidbody>().velocity.y:F1}")
+            + FormattableString.Invariant($" | shadow {(shadow.active ? shadow.transform.position.y.ToString("F2", CultureInfo.InvariantCulture) : "none")} | next platform {next}")
+            + FormattableString.Invariant($" | score {gc.scoreLabel.text} | boosters {gc.boosterCount} bar {gc.boosterSlider1.value:F2} | shows {string.Join(",", panels.Where(p => p.active).Select(p => p.name))}")
+            + FormattableString.Invariant($" | effects {string.Join(",", effects.Where(e => e.enabled).Select(e => e.GetType().Name))} time x{Time.timeScale}")
+            + (gc.slowAnimator.gameObject.active ? " label '" + gc.slowAnimator.GetComponent<Text>().text + "'" : "")
+            + FormattableString.Invariant($" | music {(music == null ? "none" : (music.isPlaying ? "playing " : "paused ") + music.volume)} | effect sounds {(gc.soundOpen ? "on" : "off")} | icon {gc.soundicon.sprite?.name}")
+            + $" | labels {gc.GetComponent<LgData>().textList[0].Label.text} | quality {QualitySettings.names[QualitySettings.GetQualityLevel()]} | cursor {(Cursor.visible ? "shown" : "hidden")}"
+            + $" | achievements {string.Join(",", SteamUserStats.achievements)} | best {gc.bestScoreText.text} run {gc.normalScoreText.text}";
     }
 
     /// <summary>
@@ -188,7 +187,6 @@ public static class Host
         god.toggle = Make<Toggle>("Toggle", gc._GodMode);
         Buttons(god, gc._GodMode, "ChangeValue");
 
-        lg.lgList = gc.lgDP.options;
         lg.textList = new List<lgDataClass>
         {
             Label("PlayLabel", gc._mainMenu, "Play", "Oyna"),
