@@ -134,8 +134,8 @@ public class GameController: MonoBehaviour
         {
             Cursor.visible = false;
         }
-        musicSliderD.value = PlayerPrefs.GetFloat("FLY_GAME_SOUND");
-        FxSliderD.value = PlayerPrefs.GetFloat("FLY_GAME_FXSOUND");
+        musicSliderD.value = PlayerPrefs.GetFloat("FLY_GAME_SOUND", 1);
+        FxSliderD.value = PlayerPrefs.GetFloat("FLY_GAME_FXSOUND", 1);
         lgDP.value = PlayerPrefs.GetInt("FLY_GAME_LG");
 
 

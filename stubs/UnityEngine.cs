@@ -388,9 +388,9 @@ namespace UnityEngine
             File.WriteAllLines(file, prefs.Select(pair => pair.Key + "=" + pair.Value));
         }
 
-        static string Read(string key) => Load().TryGetValue(key, out var value) ? value : "0";
+        static string Read(string key, string unset = "0") => Load().TryGetValue(key, out var value) ? value : unset;
         public static int GetInt(string key) => int.Parse(Read(key));
-        public static float GetFloat(string key) => float.Parse(Read(key), CultureInfo.InvariantCulture);
+        public static float GetFloat(string key, float defaultValue = 0) => float.Parse(Read(key, defaultValue.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
         public static void SetInt(string key, int value) => Save(key, value.ToString());
         public static void SetFloat(string key, float value) => Save(key, value.ToString(CultureInfo.InvariantCulture));
         public static void DeleteAll() => File.Delete(file);

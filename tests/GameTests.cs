@@ -96,7 +96,7 @@ public class GameTests
         Assert.True(gc.ship.GetComponent<Character>().enabled);
         Assert.Same(music, GameObject.FindGameObjectsWithTag("Music").Single());
         Run("click SoundClicker");
-        Assert.True(music.GetComponent<AudioSource>().isPlaying);
+        Assert.False(music.GetComponent<AudioSource>().isPlaying);
         Run("click OpenMainMenu");
         Assert.True(gc._mainMenu.active && Cursor.visible);
         Run("click ParkurModu", "frames 1");
@@ -242,7 +242,6 @@ public class GameTests
     public void APickupStartsOneTimedEffectOnce()
     {
         Play();
-        Run("click SoundClicker");
         var pickup = planes.First(p => p.transform.GetChild(1).gameObject.active).transform.GetChild(1);
         Place(pickup.position);
         Run("frames 2");
@@ -300,13 +299,16 @@ public class GameTests
     public void SoundButtonAndSlidersSetMusicAndEffects()
     {
         Play();
-        Run("click OpenMainMenu", "click OpenSettings", "click SoundClicker");
+        Run("click OpenMainMenu", "click OpenSettings");
         var music = GameObject.Find("[MUSICER]").GetComponent<AudioSource>();
+        // Sound starts full when no volumes are saved.
         Assert.True(music.isPlaying && gc.soundOpen);
         Assert.Equal((1f, 1f, "sound on"), (gc.musicSliderD.value, gc.FxSliderD.value, gc.soundicon.sprite.name));
         Run("click SoundClicker");
         Assert.False(music.isPlaying || gc.soundOpen);
         Assert.Equal((0f, 0f, "sound off"), (gc.musicSliderD.value, gc.FxSliderD.value, gc.soundicon.sprite.name));
+        Run("click SoundClicker");
+        Assert.True(music.isPlaying && gc.soundOpen && gc.musicSliderD.value == 1);
         Run("set musicSlider 0.4", "frames 30");
         Assert.True(music.isPlaying);
         Assert.Equal((0.4f, 0.4f, "sound on"), (music.volume, PlayerPrefs.GetFloat("FLY_GAME_SOUND"), gc.soundicon.sprite.name));
@@ -318,6 +320,7 @@ public class GameTests
         Assert.Equal((0.3f, 0.3f, 0.3f), (gc.platformSound.volume, gc.smSound.volume, PlayerPrefs.GetFloat("FLY_GAME_FXSOUND")));
         Run("set musicSlider 0", "set fxSlider 0");
         Assert.Equal("sound off", gc.soundicon.sprite.name);
+        gc.platformSound.Pause();
         Land(planes[0].gameObject);
         Assert.False(gc.platformSound.isPlaying);
     }
