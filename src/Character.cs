@@ -11,7 +11,7 @@ public class Character : MonoBehaviour {
     public string lastPanelName;
     GameObject shadow;
     float boosterTime;
-    bool boosterBool;
+    bool boosterTimerOn;
     float boosterClickTimer;
     public Vector3 lastConPoint;
 	// Use this for initialization
@@ -24,12 +24,12 @@ public class Character : MonoBehaviour {
 	void Update () {
 	    // The booster bar survives only 3 seconds after a contact; if no new landing comes in time
 	    // it is reset.
-	    if(boosterBool)
+	    if(boosterTimerOn)
         {
             if(boosterTime < 0)
             {
                 _gm.ResetBooster();
-                boosterBool = false;
+                boosterTimerOn = false;
             }
             else
             {
@@ -88,7 +88,7 @@ public class Character : MonoBehaviour {
     }
     void OnCollisionEnter(Collision a)
     {
-        boosterBool = true;
+        boosterTimerOn = true;
         boosterTime = 3f;
         Debug.Log(lastPanelName + a.collider.gameObject.name);
         // Landing again on the object just left resets the booster bar, so it only fills by
@@ -111,7 +111,7 @@ public class Character : MonoBehaviour {
     }
     void OnCollisionExit(Collision a)
     {
-        boosterBool = false;
+        boosterTimerOn = false;
         // The name is recorded on leaving, for the next landing to compare against.
         lastPanelName = a.collider.gameObject.name;
         if (a.gameObject.tag == "Plane")

@@ -21,7 +21,7 @@ public class GameController: MonoBehaviour
     public Vector3 lastPlane;
     public int lastindex;
     float maxScore;
-    bool smBoold;
+    bool slowMotionOBS;
     bool fishEyeOBS;
     bool BlurOBS;
     bool shakeOBS;
@@ -70,20 +70,20 @@ public class GameController: MonoBehaviour
     }
 	void Start () {
         qualityDP.ClearOptions();
-        string[] qualt = QualitySettings.names;
-        List<string> qualtList = new List<string>();
-        for (int i = 0; i < qualt.Length; i++)
+        string[] qualityNames = QualitySettings.names;
+        List<string> qualityOptions = new List<string>();
+        for (int i = 0; i < qualityNames.Length; i++)
         {
-            qualtList.Add(qualt[i]);
+            qualityOptions.Add(qualityNames[i]);
         }
-        qualityDP.AddOptions(qualtList);
+        qualityDP.AddOptions(qualityOptions);
         // Quality, volumes and language are read back from the keys written by the settings
         // handlers below.
         qualityDP.value = PlayerPrefs.GetInt("FLY_GAME_QUALITY");
-        GameObject[] obj = GameObject.FindGameObjectsWithTag("Music");
+        GameObject[] musicObjects = GameObject.FindGameObjectsWithTag("Music");
         // The music object survives scene loads, so a new one is made only when none is tagged
         // "Music".
-        if (obj.Length == 0)
+        if (musicObjects.Length == 0)
         {
 
             Instantiate(Musicer, new Vector3(0, 0, 0), new Quaternion(0, 0, 0, 0));
@@ -186,7 +186,7 @@ public class GameController: MonoBehaviour
         }
         // Only one timed effect runs at a time, in the order slow motion, blur, fisheye, twirl; a
         // later flag waits until the earlier ones end.
-        if(smBoold)
+        if(slowMotionOBS)
         {
             slowAnimator.gameObject.active = true;
             slowAnimator.speed = 2;
@@ -201,7 +201,7 @@ public class GameController: MonoBehaviour
             if(smTimer > _settings.slowMotionWait)
             {
                 smTimer = 0;
-                smBoold = false;
+                slowMotionOBS = false;
                 Time.timeScale = 1;
                 slowAnimator.SetBool("Deneme", false);
                 slowAnimator.gameObject.active = false;
@@ -282,7 +282,7 @@ public class GameController: MonoBehaviour
     {
         Time.timeScale = 0.5f;
         slowAnimator.GetComponent<Text>().text = GetComponent<LgData>().obstaclesLG.SlowMotion[PlayerPrefs.GetInt("FLY_GAME_LG")];
-        smBoold = true;
+        slowMotionOBS = true;
 
 
     }
@@ -347,12 +347,12 @@ public class GameController: MonoBehaviour
         scoreLabel.text = "0";
         // The same formula as the live label, worked out again here because the label has just
         // been set to "0".
-        int write = ((System.Convert.ToInt32(maxScore) * _settings.scoreKa) - (45 * _settings.scoreKa));
-        normalScoreText.text = write.ToString();
+        int score = ((System.Convert.ToInt32(maxScore) * _settings.scoreKa) - (45 * _settings.scoreKa));
+        normalScoreText.text = score.ToString();
         // The high score is stored only when it is beaten.
-        if (PlayerPrefs.GetInt("FLY_GAME_HIGHSCORE") < System.Convert.ToInt32(write))
+        if (PlayerPrefs.GetInt("FLY_GAME_HIGHSCORE") < System.Convert.ToInt32(score))
         {
-            PlayerPrefs.SetInt("FLY_GAME_HIGHSCORE", System.Convert.ToInt32(write));
+            PlayerPrefs.SetInt("FLY_GAME_HIGHSCORE", System.Convert.ToInt32(score));
         }
         bestScoreText.text = PlayerPrefs.GetInt("FLY_GAME_HIGHSCORE").ToString();
     }
