@@ -114,7 +114,7 @@ public class GameController: MonoBehaviour
             {
                 planeList[a].transform.GetChild(1).gameObject.active = false;
             }
-            planeList[a].transform.position = new Vector3(Random.Range(int.Parse((lastPlaneX - 14).ToString()), int.Parse((lastPlaneX + 14).ToString())), 45 + (a * 3), a * 12);
+            planeList[a].transform.position = new Vector3(Random.Range((int)(lastPlaneX - 14), (int)(lastPlaneX + 14)), 45 + (a * 3), a * 12);
          
         }
         // lastindex and lastPlane start the recycling in Plane, which moves far-behind platforms
@@ -350,9 +350,9 @@ public class GameController: MonoBehaviour
         int score = ((System.Convert.ToInt32(maxScore) * _settings.scoreKa) - (45 * _settings.scoreKa));
         normalScoreText.text = score.ToString();
         // The high score is stored only when it is beaten.
-        if (PlayerPrefs.GetInt("FLY_GAME_HIGHSCORE") < System.Convert.ToInt32(score))
+        if (PlayerPrefs.GetInt("FLY_GAME_HIGHSCORE") < score)
         {
-            PlayerPrefs.SetInt("FLY_GAME_HIGHSCORE", System.Convert.ToInt32(score));
+            PlayerPrefs.SetInt("FLY_GAME_HIGHSCORE", score);
         }
         bestScoreText.text = PlayerPrefs.GetInt("FLY_GAME_HIGHSCORE").ToString();
     }

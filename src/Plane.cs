@@ -50,13 +50,12 @@ public class Plane : MonoBehaviour
         // platforms ahead are never taken.
         if (Vector3.Distance(transform.position, player.transform.position) > 250)
         {
-            Vector3 p = player.transform.position;
-            if (p.z > transform.position.z)
+            if (player.transform.position.z > transform.position.z)
             {
 
                 // The new spot continues the staircase from the last platform: x within 19, y = 42
                 // + 3 * lastindex, z = 12 * lastindex.
-                transform.position = new Vector3(Random.Range(int.Parse((_gm.lastPlane.x - 19).ToString()), int.Parse((_gm.lastPlane.x + 19).ToString())), 42 + (_gm.lastindex * 3), _gm.lastindex * 12);
+                transform.position = new Vector3(Random.Range((int)(_gm.lastPlane.x - 19), (int)(_gm.lastPlane.x + 19)), 42 + (_gm.lastindex * 3), _gm.lastindex * 12);
                 _gm.lastPlane = transform.position;
                 // The index moves on only after being used, so the next recycled platform lands
                 // one step further.

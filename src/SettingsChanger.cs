@@ -51,7 +51,7 @@ public class SettingsChanger : MonoBehaviour
         // fields after it keep their old ones.
         try
         {
-            _gm._settings.moveSpeed = System.Convert.ToInt32(moveSpeed.text.ToString());
+            _gm._settings.moveSpeed = System.Convert.ToInt32(moveSpeed.text);
             _gm._settings.rotateSpeed = int.Parse(rotateSpeed.text);
             _gm._settings.jumpForce = int.Parse(jumpForce.text);
             _gm._settings.miniCubeForce = int.Parse(miniCubeForce.text);
